@@ -147,7 +147,7 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
         MLPMapInteractableElementGeneric.OnDestroyedObject          += HandleOnDestroyedObject;
 
         Match3BoardGameLogic.OnWinFinished                          += HandleOnWinFinished;
-        MLPInfiniteGameManager.OnInfiniteModeFinished               += HandleOnInfiniteModeFinished;
+        MLPInfiniteModeManager.OnInfiniteModeFinished               += HandleOnInfiniteModeFinished;
     }
 
     /// <summary>
@@ -160,7 +160,7 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
         MLPMapInteractableElementGeneric.OnDestroyedObject          -= HandleOnDestroyedObject;
 
         Match3BoardGameLogic.OnWinFinished                          -= HandleOnWinFinished;
-        MLPInfiniteGameManager.OnInfiniteModeFinished               -= HandleOnInfiniteModeFinished;
+        MLPInfiniteModeManager.OnInfiniteModeFinished               -= HandleOnInfiniteModeFinished;
     }
 
     /// <summary>

@@ -205,7 +205,7 @@ public class MLPFacebookAnalyticsController : MLPAnalyticsController
     #region Auxiliar Methods
     protected void HandleOnNetworkInitialized(MLPSocialNetwork network)
     {
-        if (network == MLPSocialNetwork.FB)
+        if (network == MLPSocialNetwork.Facebook)
         {
             TrackInstall();
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 
 /// <summary>
 /// Holds board data and the level and chapter for the endless mode.
@@ -12,6 +13,16 @@ public class MLPInfiniteModeManager : MonoBehaviour {
 	public int currentLevel;
 	public int currentChapter;
     #endregion
+
+	public static event Action OnInfiniteModeFinished;
+
+	public static void RaiseOnInfiniteModeFinished()
+	{
+		if (OnInfiniteModeFinished != null)
+		{
+			OnInfiniteModeFinished();
+		}
+	}
 
 	private void Awake()
 	{

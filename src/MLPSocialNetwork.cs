@@ -1,0 +1,7 @@
+/// <summary>
+/// The social networks MLPSocialManager talks to.
+/// </summary>
+public enum MLPSocialNetwork
+{
+	Facebook
+}

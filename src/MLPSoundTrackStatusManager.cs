@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// An adventure's soundtrack settings.
+/// </summary>
+[Serializable]
+public class MLPSoundTrackStatusManager
+{
+}
