@@ -287,9 +287,8 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
                 if(!customCheck1 || (customCheck1 && canCustomCheck1))
                 {
                     achievementToProcess.Current_Progress++;
-                    // The raw name, possibly with "(Clone)", is stored here, while the check above
-                    // uses the stripped name, so repeated clones can each count again.
-                    achievementToProcess.Current_GameObjectsNames.Add(obj.name);
+                    // The stripped name is stored, as the check above reads it, so a clone counts once.
+                    achievementToProcess.Current_GameObjectsNames.Add(objName);
                 }
             }
 
