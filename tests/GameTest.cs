@@ -47,6 +47,7 @@ public abstract class GameTest : IDisposable
 		Facebook.Unity.FB.Friends.Clear();
 		LocalyticsUnity.Localytics.Sent.Clear();
 		GoogleMobileAds.Api.InterstitialAd.Created.Clear();
+		MLPGameBoostersManager.BoardBoosters.Clear();
 		Social.Progress.Clear();
 		Social.Scores.Clear();
 		Social.Shown.Clear();
