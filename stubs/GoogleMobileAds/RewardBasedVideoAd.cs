@@ -37,17 +37,22 @@ namespace GoogleMobileAds.Api
 		}
 
 		/// <summary>
-		/// Requests a video; it is loaded on the next frame, which raises OnAdLoaded.
+		/// Requests a video; it is loaded on the next frame, which raises OnAdLoaded. Without an ad unit
+		/// there is nothing to fill, which raises OnAdFailedToLoad.
 		/// </summary>
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			Requests.Add(request);
 			Host.OnNextFrame(() =>
 			{
-				loaded = true;
-				if(OnAdLoaded != null)
+				loaded = !string.IsNullOrEmpty(adUnitId);
+				if(loaded && OnAdLoaded != null)
 				{
 					OnAdLoaded(this, EventArgs.Empty);
+				}
+				else if(!loaded && OnAdFailedToLoad != null)
+				{
+					OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No ad unit" });
 				}
 			});
 		}
