@@ -389,6 +389,7 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
                         }
                     }
                     SaveData();
+                    StoreInAppItems = GetInAppItems();
                 }
             }
             else

@@ -83,6 +83,7 @@ namespace UnityEngine
 			invokes.Clear();
 			nextFrame.Clear();
 			Exceptions.Clear();
+			Resources.loaded.Clear();
 			Time.time = 0;
 			Time.frameCount = 0;
 			SceneManagement.SceneManager.buildIndex = 0;

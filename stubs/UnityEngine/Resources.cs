@@ -2,6 +2,7 @@
 // (P.json for a ScriptableObject or TextAsset, a blank P.prefab for a prefab), and JsonUtility
 // hands on to System.Text.Json with Unity's rules (public fields, enums as numbers).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -37,7 +38,20 @@ namespace UnityEngine
 	{
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
+		/// <summary>Like Unity, a loaded asset is the same object on every load.</summary>
+		internal static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
 		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string key = path + "|" + systemTypeInstance.FullName;
+			if (!loaded.ContainsKey(key))
+			{
+				loaded[key] = Read(path, systemTypeInstance);
+			}
+			return loaded[key];
+		}
+
+		static Object Read(string path, Type systemTypeInstance)
 		{
 			string file = Path.Combine(Root, path);
 			string name = Path.GetFileName(path);
