@@ -2,6 +2,8 @@ using System;
 
 using SimpleJSON;
 
+using UnityEngine;
+
 /// <summary>
 /// A booster of the store. Its CustomData is the id of the player's item it adds to.
 /// </summary>
@@ -28,18 +30,9 @@ public class MLPBoosterItemData : MLPStoreItemData
 		MLPStoreItemData storeItemData = MLPStoreItemData.FromJson(jsonData);
 		if (storeItemData != null)
 		{
-			result = new MLPBoosterItemData
-			{
-				Id = storeItemData.Id,
-				Name = storeItemData.Name,
-				Description = storeItemData.Description,
-				Price = storeItemData.Price,
-				PriceString = storeItemData.PriceString,
-				Amount = storeItemData.Amount,
-				Type = storeItemData.Type,
-				CustomData = storeItemData.CustomData,
-				PackItems = storeItemData.PackItems
-			};
+			result = new MLPBoosterItemData();
+			// Every base field read above is carried over.
+			JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(storeItemData), result);
 		}
 		return result;
 	}

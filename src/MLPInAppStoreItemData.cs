@@ -2,6 +2,8 @@ using System;
 
 using SimpleJSON;
 
+using UnityEngine;
+
 /// <summary>
 /// A store item bought with real money through the platform store, which knows it by AndroidStoreId.
 /// </summary>
@@ -41,18 +43,9 @@ public class MLPInAppStoreItemData : MLPStoreItemData
 		MLPStoreItemData storeItemData = MLPStoreItemData.FromJson(jsonData);
 		if (storeItemData != null)
 		{
-			result = new MLPInAppStoreItemData
-			{
-				Id = storeItemData.Id,
-				Name = storeItemData.Name,
-				Description = storeItemData.Description,
-				Price = storeItemData.Price,
-				PriceString = storeItemData.PriceString,
-				Amount = storeItemData.Amount,
-				Type = storeItemData.Type,
-				CustomData = storeItemData.CustomData,
-				PackItems = storeItemData.PackItems
-			};
+			result = new MLPInAppStoreItemData();
+			// Every base field read above is carried over.
+			JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(storeItemData), result);
 
 			JSONNode androidStoreIdNode = jsonData[NODE_ANDROID_STORE_ID];
 			if (androidStoreIdNode != null)
