@@ -108,7 +108,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; internal set; }
-		public static float deltaTime { get { return Host.DeltaTime; } }
 		public static int frameCount { get; internal set; }
 	}
 
