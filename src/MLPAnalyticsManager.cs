@@ -53,14 +53,14 @@ public class MLPAnalyticsManager : Singleton<MLPAnalyticsManager>
 
 	#region Public Methods
 	/// <summary>
-	/// Makes every controller, then lets the DFP controller show and preload its ads on each scene
-	/// change.
+	/// Makes every controller and tracks the install through each, then lets the DFP controller show
+	/// and preload its ads on each scene change.
 	/// </summary>
 	public void Init()
 	{
 		foreach (MLPAnalyticsControllerType type in Enum.GetValues(typeof(MLPAnalyticsControllerType)))
 		{
-			GetController(type);
+			GetController(type).TrackInstall();
 		}
 
 		MLPGoogleDFPController dfpController = (MLPGoogleDFPController)GetController(MLPAnalyticsControllerType.DFP);

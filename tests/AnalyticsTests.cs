@@ -45,7 +45,6 @@ public class AnalyticsTests : GameTest
 		InterstitialAd ad = Assert.Single(InterstitialAd.Created);
 		Assert.Equal(unit, ad.AdUnitId);
 		Assert.Equal(width > 1080 ? "tablet" : "1004002", ad.Request.Extras["version"]);
-		Controller<MLPAnalyticsController>(MLPAnalyticsControllerType.DFP).TrackInstall();
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -83,7 +82,7 @@ public class AnalyticsTests : GameTest
 		Assert.Empty(InterstitialAd.Created);
 		Assert.Empty(RewardBasedVideoAd.Instance.Requests);
 		Assert.Empty(Kochava.Sent);
-		Assert.Empty(FB.Sent);
+		Assert.All(FB.Sent, e => Assert.StartsWith("ActivateApp", e));
 	}
 
 	[Fact]

@@ -27,6 +27,7 @@ public class SplashTests : GameTest
 		Assert.NotNull(Singleton<MLPConfigManager>.Instance.SmartAds);
 		Assert.NotNull(Singleton<MLPTweakManager>.Instance.TweakData);
 		Assert.Equal(1, PlayerPrefs.GetInt(MLPSplashManager.FIRST_PLAY_PREF, -1));
+		Assert.Contains("ActivateApp", Facebook.Unity.FB.Sent);
 		Assert.Empty(Host.Exceptions);
 	}
 
