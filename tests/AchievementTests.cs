@@ -37,7 +37,7 @@ public class AchievementTests : GameTest
 		Assert.True(Singleton<MLPAchievementManager>.Instance.IsLogged);
 		GameObject trigger = new GameObject("Map_ScrollTrigger");
 		trigger.AddComponent<MLPAchievementTrigger>();
-		Collider2D other = new GameObject("Pony").AddComponent<Collider2D>();
+		Collider2D other = new GameObject("Player").AddComponent<Collider2D>();
 
 		trigger.SendMessage("OnTriggerEnter2D", other);
 		trigger.SendMessage("OnTriggerEnter2D", other);
@@ -194,7 +194,7 @@ public class AchievementTests : GameTest
 		scroll.SetActive(true);
 		GameObject burn = trigger.particlesBurn;
 
-		scroll.SendMessage("OnTriggerEnter2D", new GameObject("Pony").AddComponent<Collider2D>());
+		scroll.SendMessage("OnTriggerEnter2D", new GameObject("Player").AddComponent<Collider2D>());
 
 		Assert.Equal(1, manager.GetAchievement("scroll_reader").Current_Progress);
 		Assert.Contains("Actionable_Interaction {\"element\":\"Map_ScrollTrigger\",\"action\":\"\"}", LocalyticsUnity.Localytics.Sent);
