@@ -33,7 +33,7 @@ static class Program
 			popUp.SendMessage("Agree", age);
 			Host.RunUntil(() => SceneManager.GetActiveScene().buildIndex != 0, 3000);
 		}
-		Report("config loaded: " + (Singleton<MLPConfigManager>.Instance.SmartAds != null));
+		Report("config loaded: " + (Singleton<MLPConfigManager>.Instance.AppConfig != null));
 		Report("legal advice agreed: " + Singleton<MLPPlayerManager>.Instance.PlayerData.LegalAdviceAgreed + ", age gate shown: " + Singleton<MLPAgeGateManager>.Instance.IsShowed);
 		Report("Kochava events: " + string.Join(", ", Kochava.Sent));
 		Report("reward video requests: " + GoogleMobileAds.Api.RewardBasedVideoAd.Instance.Requests.Count);

@@ -7,7 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// Downloads the server config and keeps its sections. Each section is a JSON object named after
-/// its field; the "Store" object goes to MLPStoreManager. A section the config lacks stays null.
+/// its field; the "Store" object goes to MLPStoreManager. A section the config lacks stays null, but
+/// SmartAds, which stays a plain MLPSmartAdsConfig: no ads, no videos, no ad units.
 /// </summary>
 public class MLPConfigManager : Singleton<MLPConfigManager>
 {
@@ -21,7 +22,7 @@ public class MLPConfigManager : Singleton<MLPConfigManager>
 
 	#region Fields
 	public MLPAppConfig AppConfig;
-	public MLPSmartAdsConfig SmartAds;
+	public MLPSmartAdsConfig SmartAds = new MLPSmartAdsConfig();
 	public MLPTweakSystemConfig TweakSystem;
 	public MLPMapRewardConfig MapReward;
 	#endregion
@@ -35,12 +36,12 @@ public class MLPConfigManager : Singleton<MLPConfigManager>
 
 	#region Public Methods
 	/// <summary>
-	/// The sections start empty until a config is loaded.
+	/// The sections start empty, SmartAds a plain one, until a config is loaded.
 	/// </summary>
 	public void Init()
 	{
 		AppConfig = null;
-		SmartAds = null;
+		SmartAds = new MLPSmartAdsConfig();
 		TweakSystem = null;
 		MapReward = null;
 	}
@@ -59,7 +60,7 @@ public class MLPConfigManager : Singleton<MLPConfigManager>
 			Debug.Log("[MLPConfigManager] config loaded from " + url);
 			JSONNode root = JSON.Parse(www.text);
 			AppConfig = ReadSection<MLPAppConfig>(root, NODE_APP_CONFIG);
-			SmartAds = ReadSection<MLPSmartAdsConfig>(root, NODE_SMART_ADS);
+			SmartAds = ReadSection<MLPSmartAdsConfig>(root, NODE_SMART_ADS) ?? SmartAds;
 			TweakSystem = ReadSection<MLPTweakSystemConfig>(root, NODE_TWEAK_SYSTEM);
 			MapReward = ReadSection<MLPMapRewardConfig>(root, NODE_MAP_REWARD);
 			Singleton<MLPStoreManager>.Instance.LoadRemoteData(root[NODE_STORE]);

@@ -15,7 +15,7 @@ public class AnalyticsTests : GameTest
 		ServeConfig();
 		MLPConfigManager config = Singleton<MLPConfigManager>.Instance;
 		config.StartCoroutine(config.ParseJson("http://config.example/config_v2.json"));
-		Host.RunUntil(() => config.SmartAds != null, 300);
+		Host.RunUntil(() => config.AppConfig != null, 300);
 		PlayerPrefs.SetInt(MLPAgeGateManager.PREF_AGE, age);
 		Singleton<MLPAgeGateManager>.Instance.Init();
 		return config.SmartAds;

@@ -24,7 +24,7 @@ public class SplashTests : GameTest
 		Assert.Equal(2, Scene);
 		Assert.Equal(1, MLPLevelManager.Instance.CurrentLevel);
 		Assert.True(MLPUILegalAdvicePopUp.ShowAgeGate);
-		Assert.NotNull(Singleton<MLPConfigManager>.Instance.SmartAds);
+		Assert.NotNull(Singleton<MLPConfigManager>.Instance.AppConfig);
 		Assert.NotNull(Singleton<MLPTweakManager>.Instance.TweakData);
 		Assert.Equal(1, PlayerPrefs.GetInt(MLPSplashManager.FIRST_PLAY_PREF, -1));
 		Assert.Contains("ActivateApp", Facebook.Unity.FB.Sent);
@@ -84,15 +84,17 @@ public class SplashTests : GameTest
 	}
 
 	[Fact]
-	public void WithoutTheConfigServerTheManagersStillStart()
+	public void WithoutTheConfigServerAReturningAdultReachesTheMap()
 	{
 		NoConfigServer();
+		PlayerPrefs.SetInt(MLPSplashManager.FIRST_PLAY_PREF, 1);
+		PlayerPrefs.SetInt(MLPAgeGateManager.PREF_AGE, 30);
 		SplashScene();
 
 		Assert.True(Host.RunUntil(() => Scene != 0));
 
-		Assert.Equal(2, Scene);
-		Assert.Null(Singleton<MLPConfigManager>.Instance.SmartAds);
+		Assert.Equal(1, Scene);
+		Assert.Equal(1, RewardBasedVideoAd.Instance.Requests.Count);
 		Assert.Null(Singleton<MLPConfigManager>.Instance.TweakSystem);
 		Assert.Null(Singleton<MLPTweakManager>.Instance.TweakData);
 		Assert.Empty(Host.Exceptions);
