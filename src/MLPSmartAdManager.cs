@@ -9,8 +9,7 @@ public class MLPSmartAdManager : Singleton<MLPSmartAdManager>
 	/// </summary>
 	public bool MustShowInterstitials()
 	{
-		MLPSmartAdsConfig smartAds = Singleton<MLPConfigManager>.Instance.SmartAds;
-		return smartAds != null && smartAds.ActivatedGameAd;
+		return Singleton<MLPConfigManager>.Instance.SmartAds.ActivatedGameAd;
 	}
 	#endregion
 }

@@ -17,11 +17,6 @@ public class MLPSocialManager : Singleton<MLPSocialManager>
 	#endregion
 
 	#region Fields
-	/// <summary>
-	/// The networks whose player has been synced.
-	/// </summary>
-	public List<MLPSocialNetwork> SyncedNetworks = new List<MLPSocialNetwork>();
-
 	protected Dictionary<MLPSocialNetwork, List<MLPSocialPlayer>> friends = new Dictionary<MLPSocialNetwork, List<MLPSocialPlayer>>();
 	#endregion
 
@@ -54,10 +49,6 @@ public class MLPSocialManager : Singleton<MLPSocialManager>
 	public void SyncPlayer(MLPSocialNetwork network)
 	{
 		Debug.Log("[MLPSocialManager] Syncing player with " + network);
-		if (!SyncedNetworks.Contains(network))
-		{
-			SyncedNetworks.Add(network);
-		}
 	}
 	#endregion
 

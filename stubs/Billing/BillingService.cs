@@ -10,7 +10,7 @@ namespace Billing
 	/// </summary>
 	public class BillingProduct
 	{
-		public string ProductId, Price, PriceString, Title, Description;
+		public string ProductId, Price, PriceString, Description;
 	}
 
 	/// <summary>
@@ -18,7 +18,7 @@ namespace Billing
 	/// </summary>
 	public class BillingPurchase
 	{
-		public string ProductId, OrderId, OriginalJson, Signature;
+		public string ProductId, OriginalJson, Signature;
 	}
 
 	public enum BillingResult

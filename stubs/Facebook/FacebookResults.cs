@@ -23,8 +23,7 @@ namespace Facebook.Unity
 
 	public enum HttpMethod
 	{
-		GET,
-		POST
+		GET
 	}
 
 	/// <summary>

@@ -38,21 +38,6 @@ namespace SimpleJSON
 		/// </summary>
 		public int AsInt { get { return (int)AsDouble; } }
 
-		public float AsFloat { get { return (float)AsDouble; } }
-
-		public bool AsBool
-		{
-			get
-			{
-				bool v;
-				if(bool.TryParse(Value, out v))
-				{
-					return v;
-				}
-				return !string.IsNullOrEmpty(Value);
-			}
-		}
-
 		public JSONArray AsArray { get { return this as JSONArray; } }
 
 		private double AsDouble

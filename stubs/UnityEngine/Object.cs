@@ -317,11 +317,6 @@ namespace UnityEngine
 			Host.invokes.Add(new KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>(this, new KeyValuePair<string, float>(methodName, Time.time + time)));
 		}
 
-		public void CancelInvoke()
-		{
-			Host.invokes.RemoveAll(i => i.Key == this);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			Coroutine coroutine = new Coroutine(this, routine);

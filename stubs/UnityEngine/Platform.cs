@@ -58,18 +58,12 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0)
-		{
-			return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return Values.TryGetValue(key, out string v) ? v : defaultValue;
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
@@ -85,7 +79,7 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void Save()
+		static void Save()
 		{
 			File.WriteAllText(loadedFrom ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values));
 		}
@@ -117,7 +111,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 	}
 
@@ -126,7 +119,6 @@ namespace UnityEngine
 		static readonly System.Random random = new System.Random();
 
 		public static int Range(int min, int max) { return random.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
 	}
 
 	public static class Mathf
@@ -165,13 +157,10 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			string proxy = Environment.GetEnvironmentVariable("http_proxy");
 			var handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy != null ? new WebProxy(proxy) : null };
 			request = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) }.GetAsync(url);
 		}
-
-		public string url { get; private set; }
 
 		/// <summary>Waits for the answer, as a frame that waits on the network would.</summary>
 		public bool isDone

@@ -13,11 +13,7 @@ namespace UnityEngine.SocialPlatforms
 		void Authenticate(Action<bool> callback);
 	}
 
-	public interface IAchievement
-	{
-		string id { get; }
-		double percentCompleted { get; }
-	}
+	public interface IAchievement { }
 
 	public interface IAchievementDescription
 	{
@@ -26,11 +22,7 @@ namespace UnityEngine.SocialPlatforms
 		string unachievedDescription { get; }
 	}
 
-	public interface IScore
-	{
-		string leaderboardID { get; }
-		long value { get; }
-	}
+	public interface IScore { }
 
 	public interface ILeaderboard
 	{
@@ -72,7 +64,7 @@ namespace UnityEngine
 
 		public static void LoadAchievements(Action<IAchievement[]> callback)
 		{
-			Host.OnNextFrame(() => callback(Progress.Select(p => (IAchievement)new Entry { id = p.Key, percentCompleted = p.Value }).ToArray()));
+			Host.OnNextFrame(() => callback(Progress.Select(p => (IAchievement)new Entry { id = p.Key }).ToArray()));
 		}
 
 		public static void ShowAchievementsUI() { Shown.Add("achievements"); }
@@ -93,9 +85,6 @@ namespace UnityEngine
 		class Entry : IAchievement, ILeaderboard, IScore
 		{
 			public string id { get; set; }
-			public double percentCompleted { get; set; }
-			public string leaderboardID { get { return id; } }
-			public long value { get { return Scores[id]; } }
 			public IScore[] scores { get { return Scores.ContainsKey(id) ? new IScore[] { this } : new IScore[0]; } }
 			public void LoadScores(Action<bool> callback) { Host.OnNextFrame(() => callback(true)); }
 		}
