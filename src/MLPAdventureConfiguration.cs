@@ -155,9 +155,13 @@ public class MLPAdventureConfiguration : MonoBehaviour
 						yield return null;
 					}
 					
-					GameObject prefabInstance = (GameObject) Instantiate(req.asset);
-					prefabInstance.transform.parent = transform;
-					prefabInstance.transform.localPosition = Vector3.zero;
+					// An empty name or one naming no resource loads nothing, and is skipped.
+					if(req.asset != null)
+					{
+						GameObject prefabInstance = (GameObject) Instantiate(req.asset);
+						prefabInstance.transform.parent = transform;
+						prefabInstance.transform.localPosition = Vector3.zero;
+					}
 				}
 				yield return null;
 			}

@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 using System.Xml.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Class to handle the Logic for continue Packs
@@ -256,21 +257,21 @@ public class MLPContinueManager : Singleton<MLPContinueManager>
 		if (LastFreeContinueTime != null) 
 		{
 			// Throws FormatException if the stored text does not match the format.
-			daytime = DateTime.ParseExact(LastFreeContinueTime,LAST_FREE_CONTINUE_TIME_FORMAT,null);			
+			daytime = DateTime.ParseExact(LastFreeContinueTime,LAST_FREE_CONTINUE_TIME_FORMAT,CultureInfo.InvariantCulture);			
 		}
 		return daytime;
 	}
 
 	public void SetLastFreeContinueTime (DateTime time)
 	{
-		LastFreeContinueTime = time.ToString(LAST_FREE_CONTINUE_TIME_FORMAT);
+		LastFreeContinueTime = time.ToString(LAST_FREE_CONTINUE_TIME_FORMAT, CultureInfo.InvariantCulture);
         // Persisted at once so the daily limit survives a restart.
         PlayerPrefs.SetString(PREF_LAST_FREE_CONTINUE_TIME, LastFreeContinueTime);
 	}
 
 	protected void LoadLastFreeContinueTime ()
 	{
-        LastFreeContinueTime = PlayerPrefs.GetString(PREF_LAST_FREE_CONTINUE_TIME, DateTime.MinValue.ToString(LAST_FREE_CONTINUE_TIME_FORMAT));
+        LastFreeContinueTime = PlayerPrefs.GetString(PREF_LAST_FREE_CONTINUE_TIME, DateTime.MinValue.ToString(LAST_FREE_CONTINUE_TIME_FORMAT, CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -329,7 +330,7 @@ public class MLPContinueManager : Singleton<MLPContinueManager>
 			result = ContinuePacks[packIndex];
 
             // If it is a Friend Continue -> Only if we are at the first 
-            if(result.IsFriendContinue())
+            if(result.IsFriendContinue() && packIndex > 0)
             {
                 ContinueCount = 0;
                 return GetContinuePack(ContinueCount);

@@ -39,7 +39,7 @@ public class MLPContinuePack
 	public void Apply(int movesToContinue = -1, int timeToContinue = -1)
 	{
 		MovesToContinue = movesToContinue;
-		TimeToContinue = -1;
+		TimeToContinue = timeToContinue;
 		ApplyPackStoreItem(StoreItemId);
 	}
 	#endregion

@@ -235,7 +235,11 @@ public class MLPGoogleDFPController : MLPAnalyticsController
 			if(Singleton<MLPConfigManager>.Instance.SmartAds.ActivatedGameAd)
 			{
 				Debug.Log("[MLPGoogleDFPController] Requesting interstitial ad");
-				// Initialize an InterstitialAd.
+				// Release the previous one, then initialize an InterstitialAd.
+				if(interstitialGame != null)
+				{
+					interstitialGame.Destroy();
+				}
 				interstitialGame = new InterstitialAd(unitId);
 				// Create an ad request with extra parameters.
 				AdRequest request = GetAdRequestWithExtraParameters();

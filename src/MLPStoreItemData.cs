@@ -255,9 +255,8 @@ public class MLPStoreItemData : System.IComparable
             for(int i = 0, iCount = PackItems.Count; i < iCount; ++i)
             {
                 string packItem = PackItems[i];
-                // Each pack item string is parsed as JSON before it is added, so entries must be
-                // valid JSON text, unlike FromJson, which stores each entry as a plain string.
-                JSONNode jsonItem = JSON.Parse(packItem);
+                // Added as a plain string, as FromJson reads each entry back.
+                JSONNode jsonItem = packItem;
                 jsonNode[NODE_PACK_ITEMS].Add(jsonItem);
             }
         }
@@ -280,9 +279,7 @@ public class MLPStoreItemData : System.IComparable
     /// </summary>
     public virtual bool IsStarterPack()
     {
-		// This throws when a Pack item has a null CustomData; only the Pack type reaches the
-		// Contains check.
-		return (Type == MLPStoreItemType.Pack && CustomData.Contains("starter_pack"));
+		return (Type == MLPStoreItemType.Pack && CustomData != null && CustomData.Contains("starter_pack"));
     }
 
     /// <summary>
@@ -290,7 +287,7 @@ public class MLPStoreItemData : System.IComparable
     /// </summary>
     public virtual bool IsCoinsPack()
     {
-		return (Type == MLPStoreItemType.Pack && CustomData.Contains("coins_pack"));
+		return (Type == MLPStoreItemType.Pack && CustomData != null && CustomData.Contains("coins_pack"));
     }
 
     /// <summary>

@@ -603,7 +603,7 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
         List<MLPStoreItemData> packs = GetItemsByType(MLPStoreItemType.Pack);
         foreach (MLPStoreItemData pack in packs)
         {
-            if (pack.CustomData.Contains("starter"))
+            if (pack.CustomData != null && pack.CustomData.Contains("starter"))
             {
                 return pack;
             }
@@ -626,7 +626,7 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
         List<MLPStoreItemData> lives = GetItemsByType(MLPStoreItemType.Lives);
         foreach (MLPStoreItemData life in lives)
         {
-            if (life.CustomData.Contains("morelives"))
+            if (life.CustomData != null && life.CustomData.Contains("morelives"))
             {
                 return life;
             }
@@ -649,7 +649,7 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
         List<MLPStoreItemData> powerUp = GetItemsByType(MLPStoreItemType.PowerUp);
         foreach (MLPStoreItemData leUnlolock in powerUp)
         {
-            if (leUnlolock.CustomData.Contains("unlock_powerups"))
+            if (leUnlolock.CustomData != null && leUnlolock.CustomData.Contains("unlock_powerups"))
             {
                 return leUnlolock;
             }

@@ -202,10 +202,9 @@ public class MLPVideoRewardManager :Singleton<MLPVideoRewardManager>
         if(OnRewardBasedVideoClosed != null)
         {
             OnRewardBasedVideoClosed();
-            // The flag is cleared only when a listener is subscribed; with no listeners, the video
-            // stays marked as available.
-            isVideoRewardAvailable = false;
         }
+        // A closed video is used up, whether or not anyone listens.
+        isVideoRewardAvailable = false;
         Singleton<SoundManager>.Instance.SetVolumeEnabledForSoundEffects(Singleton<MLPPlayerManager>.Instance.PlayerData.Settings.SoundEnabled);
         Singleton<SoundManager>.Instance.SetVolumeEnabledForMusic(Singleton<MLPPlayerManager>.Instance.PlayerData.Settings.MusicEnabled);
 

@@ -179,6 +179,7 @@ public class AnalyticsTests : GameTest
 		videos.LoadRewardVideo();
 		Host.Step();
 		videos.PlayRewardVideo();
+		Assert.False(videos.IsVideoRewardAvaiable());
 		Host.Step();
 
 		Assert.Equal(reward, videos.IsVideoRewardAvaiable());

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
@@ -49,6 +50,37 @@ public class ContinueTests : GameTest
 		Assert.Equal(new[] { "CP_Moves_10" }, applied);
 		Assert.Equal(1, Singleton<MLPAnalyticsManager>.Instance.AnalyticsData.LevelData.Continues);
 		Assert.Equal("CP_Booster_Pack", Current(continues));
+		new MLPContinuePack { StoreItemId = "CP_Moves_10" }.Apply(2, 30);
+		Assert.Equal(new[] { 12, 90 }, new[] { board.MovesLeft, board.TimeLeft });
+	}
+
+	[Fact]
+	public void AFriendsPackFirstInTheListIsOfferedFirst()
+	{
+		MLPContinueManager continues = LostLevel(5, 0, true);
+		continues.ContinuePacks.Insert(0, new MLPContinuePack { StoreItemId = MLPContinuePack.FRIEND_CONTINUE_ID });
+
+		Assert.Equal(MLPContinuePack.FRIEND_CONTINUE_ID, Current(continues));
+		Assert.Equal("CP_Moves_10", continues.GetNextContinuePack().StoreItemId);
+	}
+
+	[Fact]
+	public void TheFreeContinueTimeSavedInOneLanguageIsReadInAnother()
+	{
+		CultureInfo language = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Singleton<MLPContinueManager>.Instance.SetLastFreeContinueTime(DateTime.Now);
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Host.Reset();
+
+			Assert.Equal("CP_Moves_10", Current(LostLevel(5, 0, false)));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = language;
+		}
 	}
 
 	[Theory]

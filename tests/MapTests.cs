@@ -17,14 +17,14 @@ public class MapTests : GameTest
 	}
 
 	/// <summary>The map as the scene holds it: zones with their blockers, started on the first frame.</summary>
-	static MLPAdventureConfiguration Map(int zones, int chapter = 1, int initial = -1)
+	static MLPAdventureConfiguration Map(int zones, int chapter = 1, int initial = -1, string bubbles = "FillTextBubbles_Adventure1")
 	{
 		MLPLevelManager.Instance.Init();
 		Singleton<MLPMapUIManager>.Instance.CurrentChapter = chapter;
 		GameObject map = new GameObject("Map");
 		map.SetActive(false);
 		MLPAdventureConfiguration config = map.AddComponent<MLPAdventureConfiguration>();
-		config.FillTextBubblesPrefab = "FillTextBubbles_Adventure1";
+		config.FillTextBubblesPrefab = bubbles;
 		config.AnimatedElementsPrefab = "Animated_Adventure1";
 		config.InitialAvaiableZones = initial;
 		for (int i = 0; i < zones; i++)
@@ -58,6 +58,16 @@ public class MapTests : GameTest
 		Assert.Equal("001", Blockers(config));
 		Assert.True(Host.RunUntil(() => config.transform.childCount == 5, 20));
 		Assert.Equal(new[] { "FillTextBubbles_Adventure1(Clone)", "Animated_Adventure1(Clone)" }, Enumerable.Range(3, 2).Select(i => config.transform.GetChild(i).name));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AnEmptyPrefabNameIsSkippedAndTheNextPrefabStillLoads()
+	{
+		MLPAdventureConfiguration config = Map(3, bubbles: "");
+
+		Assert.True(Host.RunUntil(() => config.transform.childCount == 4, 20));
+		Assert.Equal("Animated_Adventure1(Clone)", config.transform.GetChild(3).name);
 		Assert.Empty(Host.Exceptions);
 	}
 

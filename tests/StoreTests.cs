@@ -90,19 +90,20 @@ public class StoreTests : GameTest
 		Assert.True(Host.RunUntil(() => loaded));
 		Assert.Equal("1.49", Store.GetItem("Coins_Pack_01_a").Price);
 
-		Store.LoadRemoteData(JSON.Parse("{'store_items_info':[{'id':'Lives_10','type':0,'price':'300','amount':10}],'store_booster_items_info':[{'id':'Booster_Bomb_1','type':3,'price':'30','amount':1,'custom_data':'booster_bomb'}],'store_powerup_items_info':[{'id':'PowerUp_Row_1','type':1,'price':'60','amount':2,'custom_data':'powerup_row'}],'store_inapp_items_info':[{'id':'Coins_Pack_03','type':2,'price':'9.99','amount':4000,'android_store_id':'coins_pack_03'}]}".Replace('\'', '"')));
+		Store.LoadRemoteData(JSON.Parse("{'store_items_info':[{'id':'Lives_5','type':0,'price':'300','amount':10},{'id':'Pack_Boosters','type':4,'price':'0','amount':1,'pack_items':['PackItem_Coins_500']}],'store_booster_items_info':[{'id':'Booster_Bomb_1','type':3,'price':'30','amount':1,'custom_data':'booster_bomb'}],'store_powerup_items_info':[{'id':'PowerUp_Row_1','type':1,'price':'60','amount':2,'custom_data':'powerup_row'}],'store_inapp_items_info':[{'id':'Coins_Pack_03','type':2,'price':'9.99','amount':4000,'android_store_id':'coins_pack_03'}]}".Replace('\'', '"')));
 		Money(400);
 		BillingService.Backend = new PaidBilling();
-		foreach (string id in new[] { "Lives_10", "Booster_Bomb_1", "PowerUp_Row_1", "Coins_Pack_03" })
+		foreach (string id in new[] { "Lives_5", "Booster_Bomb_1", "PowerUp_Row_1", "Pack_Boosters", "Coins_Pack_03" })
 		{
 			Store.BuyItem(id);
 		}
 		Host.Step();
 
-		Assert.Equal(10 + 4000, Player.PlayerData.Money);
+		Assert.Equal(10 + 500 + 4000, Player.PlayerData.Money);
 		Assert.Equal(new[] { 1, 2 }, new[] { Owned("booster_bomb"), Owned("powerup_row") });
 		Assert.Equal(MLPLivesManager.MAX_LIVES + 10, Singleton<MLPLivesManager>.Instance.Lives);
 		Assert.IsType<MLPBoosterItemData>(Store.GetItem("Booster_Bomb_1"));
+		Assert.Equal(new[] { "starter_pack", "more_lives", "unlock_powerups" }, new[] { Store.GetStarterPackID(), Store.GetMoreLivesID(), Store.GetUnlockPowerUpsID() });
 		Assert.Empty(Host.Exceptions);
 	}
 

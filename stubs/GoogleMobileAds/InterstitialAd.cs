@@ -46,5 +46,13 @@ namespace GoogleMobileAds.Api
 			loaded = false;
 			Debug.Log("[InterstitialAd] Show " + AdUnitId);
 		}
+
+		/// <summary>
+		/// Releases the ad; it is no longer loaded.
+		/// </summary>
+		public void Destroy()
+		{
+			loaded = false;
+		}
 	}
 }

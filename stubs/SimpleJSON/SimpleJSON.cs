@@ -72,7 +72,7 @@ namespace SimpleJSON
 
 		#region Parsing
 		/// <summary>
-		/// Parses JSON text. Text that is not valid JSON (a bare token such as Booster_1) gives a string node of that text.
+		/// Parses JSON text. Text that is not valid JSON (a bare token such as booster_bomb) gives null.
 		/// </summary>
 		public static JSONNode Parse(string aJSON)
 		{
@@ -85,7 +85,7 @@ namespace SimpleJSON
 			}
 			catch(JsonException)
 			{
-				return new JSONData(aJSON.Trim());
+				return null;
 			}
 		}
 
