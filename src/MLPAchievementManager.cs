@@ -56,7 +56,7 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
     public bool IsLogged = false;
 
     // Custom achievement checks.
-    protected bool canUnlockCustomAchievement1 = true;
+    protected bool canUnlockTrixieTricks = true;
 
     /// <summary>
     /// Is achievements is enabled in project.
@@ -234,7 +234,7 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
         // even in this same call.
         if(objName == customAchievement_TrixieCart)
         {
-            canUnlockCustomAchievement1 = false;
+            canUnlockTrixieTricks = false;
         }
 
         CheckAchievement(obj);
@@ -281,10 +281,10 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
             // distinct object name only once.
             if(achievementToProcess.Type == default(AchievementType) || (achievementToProcess.Type == AchievementType.RECOLECT && !achievementToProcess.Current_GameObjectsNames.Contains(objName)))
             {
-                bool customCheck1 = achievementToProcess.ID == customAchievement_TrixieTricksID;
-                bool canCustomCheck1 = CanUnlockAchievement(achievementToProcess.ID);
+                bool isTrixieTricks = achievementToProcess.ID == customAchievement_TrixieTricksID;
+                bool trixieTricksAllowed = CanUnlockAchievement(achievementToProcess.ID);
 
-                if(!customCheck1 || (customCheck1 && canCustomCheck1))
+                if(!isTrixieTricks || (isTrixieTricks && trixieTricksAllowed))
                 {
                     achievementToProcess.Current_Progress++;
                     // The stripped name is stored, as the check above reads it, so a clone counts once.
@@ -308,7 +308,7 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
         bool result = true;
 
         // Custom rule for Trixie.
-        if(id == customAchievement_TrixieTricksID && !this.canUnlockCustomAchievement1)
+        if(id == customAchievement_TrixieTricksID && !this.canUnlockTrixieTricks)
         {
             result = false;
         }

@@ -71,7 +71,7 @@ public class MLPAdventureConfiguration : MonoBehaviour
     public int GetCurrentZone()
 	{
 		int nextLevelId = Singleton<MLPPlayerManager>.Instance.GetNextLevelId();
-		int kzoneCount =  0;
+		int zoneCount =  0;
 		if(AdventureZones.Length > 0)
 		{
 			int i = 0;
@@ -83,14 +83,14 @@ public class MLPAdventureConfiguration : MonoBehaviour
 				adventureMaxLevel += AdventureZones[i].NumLevels;
 				if(nextLevelId <= adventureMaxLevel)
 				{
-					return kzoneCount;
+					return zoneCount;
 				}
-				kzoneCount++;
+				zoneCount++;
 			}
 			
 			if(nextLevelId >= adventureMaxLevel)
 			{
-				return kzoneCount;
+				return zoneCount;
 			}
 		}
 		return 0;

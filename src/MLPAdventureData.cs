@@ -84,10 +84,10 @@ public class MLPAdventureData : IComparable {
 			MLPAdventureZoneData zone = Zones[0];
 			if(zone != null)
 			{
-				MLPLevelData lastLevel = zone.Levels[0];
-				if(lastLevel != null)
+				MLPLevelData firstLevel = zone.Levels[0];
+				if(firstLevel != null)
 				{
-					return lastLevel.Id;
+					return firstLevel.Id;
 				}
 			}			
 		}

@@ -10,13 +10,13 @@ public class MLPAdventureZoneBlockerThrowRainbowDashAndClearWhiteClouds : MLPAdv
 	/// <summary>
 	/// Counts enables, so UnlockZone runs on the second OnEnable only and never again.
 	/// </summary>
-	private int test = 2;
+	private int enablesUntilUnlock = 2;
 
 	public void OnEnable()
 	{
-		test--;
+		enablesUntilUnlock--;
 
-		if(test == 0)
+		if(enablesUntilUnlock == 0)
 		{
 			UnlockZone();
 		}
@@ -39,11 +39,11 @@ public class MLPAdventureZoneBlockerThrowRainbowDashAndClearWhiteClouds : MLPAdv
 
 		if (blokersToActivate != null) 
 		{
-			foreach(GameObject ztoActivate in blokersToActivate)
+			foreach(GameObject blocker in blokersToActivate)
 			{
-				if(ztoActivate != null)
+				if(blocker != null)
 				{
-					ztoActivate.SetActive(true);
+					blocker.SetActive(true);
 				}
 			}
 		}
@@ -58,11 +58,11 @@ public class MLPAdventureZoneBlockerThrowRainbowDashAndClearWhiteClouds : MLPAdv
 
 		if (animatorsToPlay != null) 
 		{
-			foreach(Animator zanimAtor in animatorsToPlay)
+			foreach(Animator animator in animatorsToPlay)
 			{
-				if(zanimAtor != null)
+				if(animator != null)
 				{
-					zanimAtor.SetTrigger("ACTION_TRIGGER_1");
+					animator.SetTrigger("ACTION_TRIGGER_1");
 				}
 			}
 		}
@@ -71,11 +71,11 @@ public class MLPAdventureZoneBlockerThrowRainbowDashAndClearWhiteClouds : MLPAdv
 	#endregion
 	public void DismissBlockers()
 	{
-				foreach(GameObject ztoActivate in blokersToActivate)
+				foreach(GameObject blocker in blokersToActivate)
 				{
-						if(ztoActivate != null)
+						if(blocker != null)
 						{
-							ztoActivate.SetActive(false);
+							blocker.SetActive(false);
 						}
 				}
 	}

@@ -53,16 +53,16 @@ public class MLPRateAppManager : MonoBehaviour
 			return false;
 		}
 
-		bool isAlreadyShowed;
+		bool isNotShowedYet;
 		// True while the stored flag is still 0, meaning the level-based prompt has not been
 		// recorded yet.
-		isAlreadyShowed = PlayerPrefs.GetInt (ALREADY_SHOWED_KEY, 0) == 0 ? true : false;
+		isNotShowedYet = PlayerPrefs.GetInt (ALREADY_SHOWED_KEY, 0) == 0;
 		// Every call that does not show the prompt increments the counter, even on levels below
 		// MinLevelToShow. With TimesBetweenTries 3, the counter goes 0, 1, 2, 3 after a show, so
 		// the prompt returns on the fourth call past the minimum level.
-		if ((levelID == MinLevelToShow && isAlreadyShowed) || (levelID > MinLevelToShow && this.counter >= this.TimesBetweenTries))
+		if ((levelID == MinLevelToShow && isNotShowedYet) || (levelID > MinLevelToShow && this.counter >= this.TimesBetweenTries))
 		{
-			if(isAlreadyShowed){
+			if(isNotShowedYet){
 				PlayerPrefs.SetInt(ALREADY_SHOWED_KEY, 1);
 			}
 			this.counter = 0;

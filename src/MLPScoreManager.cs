@@ -229,23 +229,23 @@ public class MLPScoreManager : Singleton<MLPScoreManager> {
 	{
 		float score = 0;
 		List<float> points = new List<float>();
-		float result0 = 0f;
+		float tilePoints = 0f;
 
 		for(int limit = 0; limit < numberOfTiles; limit++) {
 			if(limit == 0) {
 				if(numberOfTiles == 1) {
-					result0 = 80f;
+					tilePoints = 80f;
 				} else {
-					result0 = 0f;
+					tilePoints = 0f;
 				}
 			} else if(limit == 1) {
-				result0 = 80f;
+				tilePoints = 80f;
 			} else {
-				result0 = points[limit-1] + (points[limit-1] - points[limit-2] + 40f);
+				tilePoints = points[limit-1] + (points[limit-1] - points[limit-2] + 40f);
 			}
-			points.Add(result0);
+			points.Add(tilePoints);
 		}
-		score = result0;
+		score = tilePoints;
 		return score;
 	}
 

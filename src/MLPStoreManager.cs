@@ -646,12 +646,12 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
 
     public MLPStoreItemData GetUnlockPowerUpsInApp()
     {
-        List<MLPStoreItemData> powerUp = GetItemsByType(MLPStoreItemType.PowerUp);
-        foreach (MLPStoreItemData leUnlolock in powerUp)
+        List<MLPStoreItemData> powerUps = GetItemsByType(MLPStoreItemType.PowerUp);
+        foreach (MLPStoreItemData powerUp in powerUps)
         {
-            if (leUnlolock.CustomData != null && leUnlolock.CustomData.Contains("unlock_powerups"))
+            if (powerUp.CustomData != null && powerUp.CustomData.Contains("unlock_powerups"))
             {
-                return leUnlolock;
+                return powerUp;
             }
         }
         return null;
@@ -659,10 +659,10 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
 
     public string GetUnlockPowerUpsID()
     {
-        MLPInAppStoreItemData MoreLivesPack = (MLPInAppStoreItemData)GetUnlockPowerUpsInApp();
-        if (MoreLivesPack != null)
+        MLPInAppStoreItemData UnlockPowerUpsPack = (MLPInAppStoreItemData)GetUnlockPowerUpsInApp();
+        if (UnlockPowerUpsPack != null)
         {
-            return MoreLivesPack.AndroidStoreId;
+            return UnlockPowerUpsPack.AndroidStoreId;
         }
         return null;
     }
