@@ -102,7 +102,7 @@ public class MLPAdventureConfiguration : MonoBehaviour
 	{
 		if(MapBasePrefab != null && BaseIconsPrefab != null)
 		{
-			Transform basesParent = (Transform) Instantiate(BaseIconsPrefab);
+			Transform basesParent = Instantiate(BaseIconsPrefab);
 			basesParent.parent = transform;
 			basesParent.localPosition = Vector3.zero;
 
@@ -114,7 +114,7 @@ public class MLPAdventureConfiguration : MonoBehaviour
 			{
 				Transform pTransform = BaseIconsTransforms[i];
 				
-				MLPMapBase mapBase = (MLPMapBase) Instantiate(MapBasePrefab);
+				MLPMapBase mapBase = Instantiate(MapBasePrefab);
 				mapBase.transform.parent = pTransform;
 				mapBase.transform.rotation = pTransform.transform.rotation;
 				mapBase.transform.localPosition = Vector3.zero;

@@ -97,8 +97,6 @@ public class MLPFacebookAnalyticsController : MLPAnalyticsController
 
         if (ageGateManager.GetIsAdult())
         {
-            string paramsString = string.Empty;
-
             if (eventParameters == null)
             {
                 eventParameters = new Dictionary<string, object>();

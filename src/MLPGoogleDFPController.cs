@@ -158,7 +158,7 @@ public class MLPGoogleDFPController : MLPAnalyticsController
 		// Screen diagonal in inches. For example, 1080x1920 at 440 dpi gives sqrt(1080²+1920²) ≈
 		// 2203 px, / 440 ≈ 5.0, so a phone. 7 or more counts as a tablet. A dpi of 0 gives
 		// infinity, so the tablet branch is taken.
-		float screenDiagonal = Mathf.Sqrt( (float)(Screen.width * Screen.width + Screen.height * Screen.height)) / Screen.dpi;
+		float screenDiagonal = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
 
 		if(screenDiagonal < 7)
 		{
@@ -211,7 +211,7 @@ public class MLPGoogleDFPController : MLPAnalyticsController
 		versionTargeting = "1004002";
 
 		// Same phone/tablet split as RequestInterstitialStart, using the game ad units.
-		float screenDiagonal = Mathf.Sqrt( (float)(Screen.width * Screen.width + Screen.height * Screen.height)) / Screen.dpi;
+		float screenDiagonal = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
 		
 		if(screenDiagonal < 7)
 		{

@@ -37,7 +37,7 @@ public class MLPRateAppManager : MonoBehaviour
 		this.counter = PlayerPrefs.GetInt(RATE_APP_COUNTER_KEY, 0);
 		// Any nonzero stored value counts as rated. Once rated, MustShowOnLevel always returns
 		// false.
-		this.wasRated = PlayerPrefs.GetInt(ALREADY_RATED_KEY, 0) == 0 ? false : true;
+		this.wasRated = PlayerPrefs.GetInt(ALREADY_RATED_KEY, 0) != 0;
 	}
 	#endregion
 

@@ -227,7 +227,6 @@ public class MLPScoreManager : Singleton<MLPScoreManager> {
 	/// </summary>
 	public float CalculateScoreForMatchIt(float numberOfTiles)
 	{
-		float score = 0;
 		List<float> points = new List<float>();
 		float tilePoints = 0f;
 
@@ -245,8 +244,7 @@ public class MLPScoreManager : Singleton<MLPScoreManager> {
 			}
 			points.Add(tilePoints);
 		}
-		score = tilePoints;
-		return score;
+		return tilePoints;
 	}
 
 

@@ -283,7 +283,7 @@ public class MLPSplashManager : MonoBehaviour
 	{
 		if(GameObject.Find(KochabaPrefab.name) == null)
 		{
-			GameObject KochavaController = Instantiate(KochabaPrefab) as GameObject;
+			GameObject KochavaController = Instantiate(KochabaPrefab);
 			KochavaController.name = KochabaPrefab.name;
 			Debug.Log("[Kochava] Initialized");
 			(Singleton<MLPAnalyticsManager>.Instance.GetController(MLPAnalyticsControllerType.Kochava) as MLPKochavaController).TrackAgeGateComplete(Singleton<MLPAgeGateManager>.Instance.IsAdult);

@@ -191,7 +191,7 @@ public class MLPStoreItemData : System.IComparable
             JSONNode amountNode = jsonData[NODE_AMOUNT];
             if(amountNode != null)
             {
-                storeItemData.Amount = (int)amountNode.AsInt;
+                storeItemData.Amount = amountNode.AsInt;
             }
 
             JSONNode typeNode = jsonData[NODE_TYPE];
@@ -199,7 +199,7 @@ public class MLPStoreItemData : System.IComparable
             {
                 // Type is stored as its integer value, so reordering or renumbering
                 // MLPStoreItemType changes how saved JSON is read.
-                storeItemData.Type = (MLPStoreItemType) (int)typeNode.AsInt;
+                storeItemData.Type = (MLPStoreItemType)typeNode.AsInt;
             }
 
             JSONNode customDataNode = jsonData[NODE_CUSTOM_DATA];

@@ -412,7 +412,6 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
             itemsSet.Boosters = new List<MLPBoosterItemData>();
             itemsSet.PowerUps = new List<MLPPowerUpItemData>();
             itemsSet.InAppItems = new List<MLPInAppStoreItemData>();
-            int count = 0;
             foreach (string key in StoreItems.Keys)
             {
                 MLPStoreItemData item = StoreItems[key];
@@ -432,7 +431,6 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
                 {
                     itemsSet.Items.Add(item);
                 }
-                count++;
             }
         }
     }
@@ -704,7 +702,7 @@ public class MLPStoreManager : Singleton<MLPStoreManager>
                             testPopUp.gameObject.SetActive(false);
                             try
                             {
-                                if (Singleton<MLPLoadingManager>.Instance.GetCurrentScene() == MLPSceneEnum.GamePlay || Singleton<MLPLoadingManager>.Instance.GetCurrentScene() == MLPSceneEnum.GamePlay)
+                                if (Singleton<MLPLoadingManager>.Instance.GetCurrentScene() == MLPSceneEnum.GamePlay)
                                 {
                                     AbstractTileInput.Instance.EnableInput();
                                 }
