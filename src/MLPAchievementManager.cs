@@ -452,7 +452,7 @@ public class MLPAchievementManager : Singleton<MLPAchievementManager>
     {
         get
         {
-            return (AutoLoginState)PlayerPrefs.GetInt(PREF_AUTO_LOGIN, -1);
+            return (AutoLoginState)PlayerPrefs.GetInt(PREF_AUTO_LOGIN, (int)AutoLoginState.Undefined);
         }
 
         set

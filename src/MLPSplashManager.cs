@@ -267,7 +267,7 @@ public class MLPSplashManager : MonoBehaviour
 			// The first launch goes straight to level select at level 1. The pref is written
 			// afterwards, so this branch runs once.
 			MLPLevelManager.Instance.SetLevel(1);
-			Singleton<MLPLoadingManager>.Instance.SwitchScene(2, false); // where scene == 2 => level select
+			Singleton<MLPLoadingManager>.Instance.SwitchScene((int)Scenes.SCENE_LEVEL_SELECT, false);
 			PlayerPrefs.SetInt (FIRST_PLAY_PREF, 1);
 		} else {
 
@@ -275,7 +275,7 @@ public class MLPSplashManager : MonoBehaviour
 			Singleton<MLPVideoRewardManager>.Instance.LoadRewardVideo();
 
 			// Maintain old functionality
-			Singleton<MLPLoadingManager>.Instance.SwitchScene(1, false);      // where scene == 1 => adventure map
+			Singleton<MLPLoadingManager>.Instance.SwitchScene((int)Scenes.SCENE_MAP, false);
 		}
 	}
 
